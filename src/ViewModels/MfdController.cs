@@ -530,10 +530,10 @@ namespace SelviRa.MFDControllerComponents.ViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog(); ;
             string path = "";
-            path = ExportFilePath;
+            path = string.IsNullOrEmpty(ExportFilePath) ? "" : Path.GetDirectoryName(ExportFilePath);
 
-            // ExportFilePath holds a file name, not a folder. This check returns early unless the
-            // path itself is an existing directory.
+            // ExportFilePath holds the exported file, so its folder is opened. Nothing opens before
+            // an export.
             if (!Directory.Exists(path))
             {
                 return;
