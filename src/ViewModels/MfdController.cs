@@ -357,6 +357,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                 {
                     _isSelectMsg = value;
                     RaisePropertyChanged("isSelectMsg");
+                    RaisePropertyChanged("isDisplayTip");
                 }
             }
         }
@@ -554,7 +555,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             {
                 try
                 {
-                    // Only NullReferenceException is caught below. Malformed JSON or an unreadable
+                    // A file that is not JSON ends in the parse-failure branch below. An unreadable
                     // file would escape this method.
                     JObject jObject = JsonConvert.DeserializeObject<JObject>(File.ReadAllText(openFileDialog.FileName));
 
@@ -591,7 +592,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                     }
 
                 }
-                catch (NullReferenceException)
+                catch (Exception ex) when (ex is NullReferenceException || ex is JsonException)
                 {
                     Growl.Error("导入失败，解析配置文件失败");
                     return;

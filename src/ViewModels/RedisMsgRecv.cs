@@ -252,6 +252,8 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             public ResourceService(ElementModel DataModel)
             {
                 dataModel = new ExportModel.RedisMsgRecvModel();
+                dataModel.Guid = DataModel.Guid;
+                dataModel.Name = DataModel.Name;
                 // Rebuilds the block's settings from the exported element by property name, so
                 // these names must match those written by ExportProperties.
                 dataModel.msgDataBindingEditInfo = DataModel.GetProperty<MsgDataBindingEditInfo>(nameof(dataModel.msgDataBindingEditInfo));

@@ -108,7 +108,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             if (this.LogicDesign != null)
             {
                 //找到父级控制器
-                this.fatherController = this.LogicDesign.TotalInvItems.Where(x => x.Guid == this.RelevanceControllerGuid).First();
+                this.fatherController = this.LogicDesign.TotalInvItems.Where(x => x.Guid == this.RelevanceControllerGuid).FirstOrDefault();
                 if (fatherController != null)
                 {
                     outputMsgs = (List<RedisMsg>)fatherController.GetAttribute("outputMsgs");
@@ -187,7 +187,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             if (this.LogicDesign != null)
             {
                 //找到父级控制器
-                this.fatherController = this.LogicDesign.TotalInvItems.Where(x => x.Guid == this.RelevanceControllerGuid).First();
+                this.fatherController = this.LogicDesign.TotalInvItems.Where(x => x.Guid == this.RelevanceControllerGuid).FirstOrDefault();
                 if (fatherController != null)
                 {
                     outputMsgs = (List<RedisMsg>)(object)this.LogicDesign.TotalInvItems.Where(x => x.Guid == this.RelevanceControllerGuid).First().GetAttribute("outputMsgs");
@@ -207,9 +207,8 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             }
 
             exStruct.msgDataBindingEditInfo = msgDataBindingEditInfo;
-            // This runs even when LogicDesign is null, so export requires both a design and a
-            // parent controller.
-            exStruct.fatherGuid = this.LogicDesign.TotalInvItems.Where(x => x.Guid == this.RelevanceControllerGuid).First().Guid;
+            // The parent controller found above gives fatherGuid; without one it stays null.
+            exStruct.fatherGuid = fatherController?.Guid;
 
             return exStruct;
         }
