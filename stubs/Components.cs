@@ -2,7 +2,6 @@
 // settings window and the message box that the components call.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -174,7 +173,7 @@ namespace SelviRa.Common
     {
         public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
         {
-            foreach (var item in items.ToList())
+            foreach (var item in items)
             {
                 collection.Add(item);
             }

@@ -1,6 +1,5 @@
 // Stand-in for the host designer's controller message models: a Redis message (topic, direction and
 // structure), its signals, and the Python class that holds one message's values.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelviRa.CodeGenerator.Core;
