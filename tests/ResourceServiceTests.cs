@@ -61,6 +61,10 @@ namespace SelviRa.MFDControllerComponents.Tests
 
             message.topic = "";
             Assert.Equal("", new RedisMsgSend.ResourceService(Saved(model)).GetLogicCodeSnippet(Names(message)));
+
+            // The selected message is no longer among the controller's output messages.
+            model.outputMsg = null;
+            Assert.Equal("", new RedisMsgSend.ResourceService(Saved(model)).GetLogicCodeSnippet(Names(message)));
         }
 
         [Fact]
@@ -78,6 +82,13 @@ namespace SelviRa.MFDControllerComponents.Tests
                 + "msg.member1=ctrl.recvMsgs[\"status\"].datas[\"height\"]\r\n", block.LogicCode);
 
             model.VariableGuid = null;
+            block = (EventBlockResourceModel)new RedisMsgRecv.ResourceService(Saved(model)).GetBlockResourceModel(Names(message));
+            Assert.Equal("", block.EventFunctionRegistCode);
+            Assert.Equal("", block.LogicCode);
+
+            // The message stays bound but is no longer among the controller's input messages.
+            model.VariableGuid = message.msg.Guid;
+            model.inputMsg = null;
             block = (EventBlockResourceModel)new RedisMsgRecv.ResourceService(Saved(model)).GetBlockResourceModel(Names(message));
             Assert.Equal("", block.EventFunctionRegistCode);
             Assert.Equal("", block.LogicCode);

@@ -555,8 +555,8 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             {
                 try
                 {
-                    // A file that is not JSON ends in the parse-failure branch below. An unreadable
-                    // file would escape this method.
+                    // A file that is not JSON, or that cannot be read, ends in the failure branch
+                    // below.
                     JObject jObject = JsonConvert.DeserializeObject<JObject>(File.ReadAllText(openFileDialog.FileName));
 
 
@@ -592,7 +592,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                     }
 
                 }
-                catch (Exception ex) when (ex is NullReferenceException || ex is JsonException)
+                catch (Exception ex) when (ex is NullReferenceException || ex is JsonException || ex is IOException || ex is UnauthorizedAccessException)
                 {
                     Growl.Error("导入失败，解析配置文件失败");
                     return;
@@ -608,12 +608,19 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // This replaces the selected message's structure only when the file has at least
-                // one signal. An empty signal list leaves the message unchanged, and a file that
-                // parses to null throws.
-                MsgDataInfo msgDataInfo = JsonConvert.DeserializeObject<MsgDataInfo>(File.ReadAllText(openFileDialog.FileName.Trim()));
-                if (msgDataInfo.SignalInMsgs.Count > 0)
+                // one signal. An empty signal list leaves the message unchanged; a file that can't
+                // be read or parsed is reported as in ImportRedisNetFunc.
+                try
                 {
-                    selectMsg.MsgStruct = new MsgDataInfoViewModel(msgDataInfo, this);
+                    MsgDataInfo msgDataInfo = JsonConvert.DeserializeObject<MsgDataInfo>(File.ReadAllText(openFileDialog.FileName.Trim()));
+                    if (msgDataInfo.SignalInMsgs.Count > 0)
+                    {
+                        selectMsg.MsgStruct = new MsgDataInfoViewModel(msgDataInfo, this);
+                    }
+                }
+                catch (Exception ex) when (ex is NullReferenceException || ex is JsonException || ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    Growl.Error("导入失败，解析配置文件失败");
                 }
             }
         }

@@ -286,9 +286,9 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                 string space = CodeSnippetSpaceStringHelper.tabSig;
                 string fatherVarName = varManageService.GetVarName(dataModel.fatherGuid);
                 var inputmsg = dataModel.inputMsg;
-                // Code is emitted only when a message variable is set; otherwise an empty string
-                // is returned. inputMsg must then be present, or reading topic throws.
-                if (dataModel.VariableGuid != null)
+                // Code is emitted only when a message variable is set and its message was exported;
+                // otherwise an empty string is returned.
+                if (dataModel.VariableGuid != null && inputmsg != null)
                 {
                     // Produces e.g. ctrl.setRecvMsg("status", eventCall), registering the block's
                     // callback for that topic on the parent controller.
@@ -309,7 +309,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                 string space = CodeSnippetSpaceStringHelper.tabSig;
                 string fatherVarName = varManageService.GetVarName(dataModel.fatherGuid);
                 var inputmsg = dataModel.inputMsg;
-                if (dataModel.VariableGuid != null)
+                if (dataModel.VariableGuid != null && inputmsg != null)
                 {
 
                     var msg = inputmsg.msg;

@@ -310,6 +310,10 @@ namespace SelviRa.MFDControllerComponents.ViewModels
 
 
                 RedisMsg redisMsg = dataModel.outputMsg;
+                // No message was exported when none matched the selection, so there is nothing
+                // to publish.
+                if (redisMsg == null)
+                    return logicCode;
                 int i = 0;
                 var msgVarName = varManageService.GetVarName(redisMsg.msg.Guid);
                 foreach (var item in redisMsg.msg.SignalInMsgs)
