@@ -1,4 +1,3 @@
-#pragma warning disable 0414
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -471,7 +470,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             signalInMsg.Name = "未命名";
             // The new signal is added to whichever message is selected. This may be the
             // placeholder left by DelMsgFunc, which belongs to neither list.
-            SelectMsg.MsgStruct.NewObservableSignalInMsgs.Add(new SignalInMsgViewModel(signalInMsg) { });
+            SelectMsg.MsgStruct.NewObservableSignalInMsgs.Add(new SignalInMsgViewModel(signalInMsg));
         }
 
         public void DelSigFunc(object obj)
@@ -529,9 +528,8 @@ namespace SelviRa.MFDControllerComponents.ViewModels
 
         public void OpenGenFile()
         {
-            OpenFileDialog openFileDialog = new OpenFileDialog(); ;
-            string path = "";
-            path = string.IsNullOrEmpty(ExportFilePath) ? "" : Path.GetDirectoryName(ExportFilePath);
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            string path = string.IsNullOrEmpty(ExportFilePath) ? "" : Path.GetDirectoryName(ExportFilePath);
 
             // ExportFilePath holds the exported file, so its folder is opened. Nothing opens before
             // an export.
@@ -656,7 +654,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             // Structures are gathered with IsSelfBuilt false, and the structure list passed to
             // base.GetStructures reflects that. The object variables below then take their field
             // values from the structures whose Guid matches the message Guid.
-            var structs = this.GetStructures(false); ;
+            var structs = this.GetStructures(false);
             var vars = base.GetVariables(IsSelfBuilt, isBuiltIncomponent);
             if (isBuiltIncomponent)
             {

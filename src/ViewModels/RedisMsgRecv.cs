@@ -83,7 +83,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                     if (fatherController != null)
                     {
                         inputMsgs = (List<SelviRa.Model.InnerModel.ControllerMsgModels.RedisMsg>)fatherController.GetAttribute("inputMsgs");
-                        foreach (var ele in (List<SelviRa.Model.InnerModel.ControllerMsgModels.RedisMsg>)fatherController.GetAttribute("inputMsgs"))
+                        foreach (var ele in inputMsgs)
                         {
                             // Messages with no signal fields are left out, since the generated
                             // code would copy nothing from them.
@@ -176,9 +176,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                 fatherController = this.LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault();
                 if (fatherController != null)
                 {
-                    // Looks the controller up again with First(); it cannot throw here because
-                    // fatherController was just found with the same condition.
-                    inputMsgs = (List<SelviRa.Model.InnerModel.ControllerMsgModels.RedisMsg>)this.LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).First().GetAttribute("inputMsgs");
+                    inputMsgs = (List<SelviRa.Model.InnerModel.ControllerMsgModels.RedisMsg>)fatherController.GetAttribute("inputMsgs");
                 }
             }
             // If the controller is not found, inputMsgs keeps whatever was read last, so the
@@ -283,7 +281,6 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             public string GetEventFunctionRegistCode(ICodeManagementService varManageService)
             {
                 string result = "";
-                string space = CodeSnippetSpaceStringHelper.tabSig;
                 string fatherVarName = varManageService.GetVarName(dataModel.fatherGuid);
                 var inputmsg = dataModel.inputMsg;
                 // Code is emitted only when a message variable is set and its message was exported;
@@ -306,7 +303,6 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             public string GetLogicCodeSnippet(ICodeManagementService varManageService)
             {
                 string result = "";
-                string space = CodeSnippetSpaceStringHelper.tabSig;
                 string fatherVarName = varManageService.GetVarName(dataModel.fatherGuid);
                 var inputmsg = dataModel.inputMsg;
                 if (dataModel.VariableGuid != null && inputmsg != null)

@@ -112,8 +112,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                 if (fatherController != null)
                 {
                     outputMsgs = (List<RedisMsg>)fatherController.GetAttribute("outputMsgs");
-                    List<RedisMsg> mfdIcdDataList = (List<RedisMsg>)fatherController.GetAttribute("outputMsgs");
-                    foreach (var item in mfdIcdDataList)
+                    foreach (var item in outputMsgs)
                     {
                         // A message with zero signals has nothing to bind, so it is left out of
                         // the choices.
@@ -190,7 +189,7 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                 this.fatherController = this.LogicDesign.TotalInvItems.Where(x => x.Guid == this.RelevanceControllerGuid).FirstOrDefault();
                 if (fatherController != null)
                 {
-                    outputMsgs = (List<RedisMsg>)(object)this.LogicDesign.TotalInvItems.Where(x => x.Guid == this.RelevanceControllerGuid).First().GetAttribute("outputMsgs");
+                    outputMsgs = (List<RedisMsg>)fatherController.GetAttribute("outputMsgs");
                 }
             }
             // The exported outputMsg stays null when no message's Guid matches selectMsgGuid.
@@ -300,7 +299,6 @@ namespace SelviRa.MFDControllerComponents.ViewModels
             }
             public string GetLogicCodeSnippet(ICodeManagementService varManageService)
             {
-                var tabString = CodeSnippetSpaceStringHelper.tabSig;
                 string logicCode = "";
 
                 string publishData = "";
