@@ -321,11 +321,11 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                             // The target member is chosen by position, not by field name, so the
                             // order of SignalInMsgs must match the member order of the message
                             // variable.
-                            var t1 = varMsgName + "." + index.GetObjectMemberName();
+                            var memberExp = varMsgName + "." + index.GetObjectMemberName();
                             index++;
                             // Each field becomes one Python line, e.g. msg.<member
                             // 0>=ctrl.recvMsgs["status"].datas["speed"], joined with CRLF.
-                            result += t1 + $"={fatherVarName}" + ".recvMsgs[\"" + topic + "\"].datas[\"" + t.EName + "\"]" + "\r\n";
+                            result += memberExp + $"={fatherVarName}" + ".recvMsgs[\"" + topic + "\"].datas[\"" + t.EName + "\"]" + "\r\n";
                         }
                     }
 

@@ -323,14 +323,14 @@ namespace SelviRa.MFDControllerComponents.ViewModels
                     {
                         string bindingVarExp = dataModel.msgDataBindingEditInfo.signalBindingInfoDict[item.Guid].bindingVarExp;
 
-                        string format = msgVarName + "." + CodeGenerator.Core.CodeGeneratorCoreHelper.GetObjectMemberName(i);
+                        string memberExp = msgVarName + "." + CodeGenerator.Core.CodeGeneratorCoreHelper.GetObjectMemberName(i);
                         i++;
 
-                        publishData += format + "=" + bindingVarExp + "\r\n";
+                        publishData += memberExp + "=" + bindingVarExp + "\r\n";
                         // Each assignment is followed by a pair of the signal's EName and the
                         // just-assigned member. For example, two bound signals produce two
                         // assignment lines and two append lines.
-                        publishData += "dataitems.append((\"" + item.EName + "\"," + format + "))\r\n";
+                        publishData += "dataitems.append((\"" + item.EName + "\"," + memberExp + "))\r\n";
 
                     }
                 }
